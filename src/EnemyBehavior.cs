@@ -138,6 +138,9 @@ public class EnemyBehavior : MonoBehaviour {
                         battleCookie.End();
                         battleCookie = null;
                     }
+
+                    if (wander != null)
+                        wander.Begin();
                 }
 
                 // IsReadyToAttack clears its flag when it returns true, so call it only once per
