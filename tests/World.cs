@@ -1,4 +1,7 @@
 using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -11,7 +14,7 @@ using UnityStandardAssets.ImageEffects;
 // Builds the player, its HUD and the level object around what a test adds, as a level joins them
 static class World
 {
-	public static GameObject Bolt;
+	public static GameObject Bolt, PlayerObject;
 
 	// Loads a new scene of the player, HUD and level with what build adds; gives its build index
 	public static int Load(Action build, bool hud = true)
@@ -29,7 +32,7 @@ static class World
 		Bolt.layer = LayerMask.NameToLayer("ProjectileFromPlayer");
 		Bolt.GetComponent<SphereCollider>().isTrigger = true;
 		Bolt.GetComponent<SphereCollider>().radius = 0.2f;
-		var player = new GameObject("Player", typeof(Player), typeof(PlayerController), typeof(Keys), typeof(Pulsate), typeof(FirstPersonController), typeof(AudioSource), typeof(SphereCollider)) { layer = 8 };
+		var player = PlayerObject = new GameObject("Player", typeof(Player), typeof(PlayerController), typeof(Keys), typeof(Pulsate), typeof(FirstPersonController), typeof(AudioSource), typeof(SphereCollider)) { layer = 8 };
 		var camera = Child(player, "Camera", typeof(Camera), typeof(ColorCorrectionCurves), typeof(VignetteAndChromaticAberration));
 		camera.tag = "MainCamera";
 		var controller = player.GetComponent<PlayerController>();
@@ -53,10 +56,89 @@ static class World
 		build();
 	});
 
+	public static GameObject Make(string name, Vector3 at, params Type[] components)
+	{
+		var go = new GameObject(name, components);
+		go.transform.position = at;
+		return go;
+	}
+
+	public static GameObject Spider(Vector3 at, params Type[] components)
+	{
+		var spider = Make("Spider", at, new[] { typeof(EnemyBehavior), typeof(SphereCollider) }.Concat(components).ToArray());
+		spider.tag = "Spider";
+		spider.layer = LayerMask.NameToLayer("Enemy");
+		return spider;
+	}
+
+	// A proximity trigger that the main camera sets off
+	public static Base Pad(Vector3 at, string target, string parameter = "")
+	{
+		var pad = Make("Pad", at, typeof(Base)).GetComponent<Base>();
+		pad.ProximityRange = 1;
+		pad.TriggerTargets = new[] { target };
+		pad.TriggerParameter = parameter;
+		return pad;
+	}
+
+	public static TriggerTest Lamp(string tag)
+	{
+		var lamp = Make("Lamp", new Vector3(0, -50, 0), typeof(MeshRenderer), typeof(TriggerTest)).GetComponent<TriggerTest>();
+		lamp.Tag = tag;
+		lamp.GetComponent<MeshRenderer>().sharedMaterial = Engine.NewMaterial("Lamp");
+		return lamp;
+	}
+
+	public static bool Lit(TriggerTest lamp) => lamp.GetComponent<MeshRenderer>().sharedMaterial.color.Equals(Color.red);
+
+	// What the editor's inspector does for a [SerializeField] private field
+	public static void Set(object target, string field, object value)
+	{
+		for (Type t = target.GetType(); ; t = t.BaseType)
+			if (t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic) is FieldInfo f)
+			{
+				f.SetValue(target, value);
+				return;
+			}
+	}
+
+	public static void Walk(Vector3 to)
+	{
+		Player.T.position = to;
+		Engine.Step();
+	}
+
+	public static void RunUntil(Func<bool> done)
+	{
+		for (int i = 0; i < 900 && !done(); i++)
+			Engine.Step();
+		Xunit.Assert.True(done());
+	}
+
+	public static AudioSource Sound(AudioClip clip) => Engine.Live<AudioSource>().FirstOrDefault(s => s.clip == clip && s.isPlaying);
+	public static int Count(string name) => Engine.objects.Count(o => o.name == name);
+
+	public static string Log(Action run)
+	{
+		var log = new StringWriter();
+		TextWriter console = Console.Out;
+		Console.SetOut(log);
+		try
+		{
+			run();
+		}
+		finally
+		{
+			Console.SetOut(console);
+		}
+		return log.ToString();
+	}
+
 	public static GameObject Child(GameObject parent, string name, params Type[] components)
 	{
 		var child = new GameObject(name, components);
 		child.transform.parent = parent.transform;
+		child.transform.localPosition = Vector3.zero;
 		return child;
 	}
 
