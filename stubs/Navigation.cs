@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum OffMeshLinkType { LinkTypeManual, LinkTypeDropDown, LinkTypeJumpAcross }
+	public enum OffMeshLinkType { LinkTypeManual }
 
 	public struct OffMeshLinkData
 	{

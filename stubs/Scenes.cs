@@ -14,7 +14,7 @@ namespace UnityEngine.SceneManagement
 		}
 	}
 
-	public enum LoadSceneMode { Single, Additive }
+	public enum LoadSceneMode { Single }
 
 	public static class SceneManager
 	{

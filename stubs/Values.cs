@@ -45,7 +45,7 @@ namespace UnityEngine
 
 	public struct Vector2
 	{
-		public float x, y;
+		internal float x, y;
 
 		public Vector2(float x, float y)
 		{
@@ -56,7 +56,7 @@ namespace UnityEngine
 
 	public struct Quaternion
 	{
-		public float x, y, z, w;
+		internal float x, y, z, w;
 
 		Quaternion(float x, float y, float z, float w)
 		{
