@@ -81,7 +81,7 @@ public class Bell : Base {
 		// Base.Update must still run, since the bell's own proximity trigger lives there.
 		base.Update();
 
-		if (NumChains == 0)
+		if (NumChains <= 0)
 			return;
 
 		elapsed -= Time.deltaTime;

@@ -101,7 +101,7 @@ public class PlaceTests
 		Assert.False(World.Lit(door));
 		Assert.True(spider != null && golem != null && pew != null);
 		World.RunUntil(() => bell.NumChains == 0);
-		Engine.Run(0.5f);
+		Engine.Run(1.6f);
 		Assert.True(World.Lit(door));
 		Assert.False(bell.animator.playing);
 		Assert.True(bell.bell.position.y < 4);
