@@ -23,6 +23,7 @@ public class SmallenOverTime : MonoBehaviour
 		// The full duration is kept, so smallenTime / start gives the remaining fraction of the
 		// scale.
 		start = smallenTime;
+		startingLocalScale = transform.localScale;
 	}
 
 	/// <summary>

@@ -43,14 +43,18 @@ public class EffectTests
 	[Fact]
 	public void SmallenOverTimeShrinksAfterItsDelayAndGoes()
 	{
-		GameObject leaf = null;
+		GameObject leaf = null, twig = null;
 		World.Load(() =>
 		{
 			leaf = World.Make("Leaf", new Vector3(0, 0, -5), typeof(SmallenOverTime));
 			leaf.GetComponent<SmallenOverTime>().delayTime = leaf.GetComponent<SmallenOverTime>().smallenTime = 1;
+			twig = World.Make("Twig", new Vector3(0, 0, -5), typeof(SmallenOverTime));
+			twig.GetComponent<SmallenOverTime>().delayTime = 0;
+			twig.GetComponent<SmallenOverTime>().smallenTime = 3;
 		});
 		Engine.Run(1.5f);
 		Assert.Equal(0.5f, leaf.transform.localScale.x, 1);
+		Assert.Equal(0.5f, twig.transform.localScale.x, 1);
 		Engine.Run(0.6f);
 		Assert.True(leaf == null);
 	}
