@@ -57,7 +57,7 @@ public class GolemAttack : MonoBehaviour, IAttack {
 
         if (groundPound)
         {
-            SoundSpawner.Spawn(groundPound, transform.position, 10, 40, 1, 10);
+            SoundSpawner.Spawn(groundPound, transform.position, 10, 40, 1);
         }
     }
 

@@ -118,6 +118,7 @@ public class EnemyTests
 		Engine.Run(1.05f);
 		Assert.NotNull(World.Sound(pound));
 		Engine.Run(1);
+		Assert.Null(World.Sound(pound));
 		Assert.Equal("Idle", anim.state);
 		Assert.True(agent.enabled);
 		Assert.Equal(1, World.Count("Crack(Clone)"));
