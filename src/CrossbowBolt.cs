@@ -18,7 +18,7 @@ public class CrossbowBolt : MonoBehaviour
 	void OnTriggerEnter(Collider other)
 	{
 		Enemy enemy = other.GetComponent<Enemy>();
-		if (enemy != null)
+		if (enemy != null && enemy.enabled)
 		{
 			// Knock-back and damage are applied separately
 			enemy.BoltCollision(transform.position);

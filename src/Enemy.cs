@@ -54,8 +54,8 @@ public class Enemy : MonoBehaviour {
 
     private void Defeat()
     {
-        // This also disables Enemy itself, so later bolt hits are not stopped by it being
-        // disabled.
+        // This also disables Enemy itself, so later bolts neither push nor hurt it (CrossbowBolt
+        // hits only an enabled Enemy).
         foreach (MonoBehaviour behavior in gameObject.GetComponents<MonoBehaviour>()) {
             behavior.enabled = false;
         }

@@ -94,7 +94,9 @@ namespace UnityEngine
 			angularVelocity += Vector3.Cross(position - transform.position, force) * Engine.FrameTime / mass;
 		}
 
-		public bool IsSleeping() => velocity.magnitude < 0.005f && angularVelocity.magnitude < 0.005f;
+		// A new body is awake; it sleeps once a physics step leaves it at rest
+		bool resting;
+		public bool IsSleeping() => resting;
 
 		internal void Advance(float dt)
 		{
@@ -102,6 +104,7 @@ namespace UnityEngine
 			transform.position += velocity * dt;
 			Vector3 turn = angularVelocity * (dt * 180 / Mathf.PI);
 			transform.rotation = Quaternion.Euler(turn.x, turn.y, turn.z) * transform.rotation;
+			resting = velocity.magnitude < 0.005f && angularVelocity.magnitude < 0.005f;
 		}
 	}
 

@@ -197,9 +197,12 @@ public class EnemyTests
 		Assert.Equal("fail", spider.GetComponent<Animator>().state);
 		Assert.NotNull(World.Sound(death));
 		Assert.Same(Level.Current.GetComponent<BackgroundMusic>().music, Music.clip);
-		Assert.NotNull(top.GetComponent<DeadAndBuried>());
+		Engine.Run(1);
+		Assert.NotNull(top.GetComponent<Rigidbody>());
+		Assert.Equal(0, spider.GetComponent<Enemy>().health);
+		Assert.Single(top.GetComponents<DeadAndBuried>());
 		Engine.Release("Fire1");
-		Engine.Run(4.1f);
+		Engine.Run(3.1f);
 		Assert.True(top.GetComponent<Rigidbody>() == null && top.transform.position.y < 0);
 	}
 
