@@ -335,11 +335,12 @@ public class PlayerController : MonoBehaviour
 		// When the player is hurt, we set the hurtCooldown to 1. Decrement through time to animate fade across the screen
 		if (hurtCooldown > 0)
 		{
-			// hurtCooldown falls from 1 to 0, so the overlays fade over one second.
-			canvas.HurtBottom.color = new Color(1f,1f,1f,hurtCooldown);
-			canvas.HurtTop.color = new Color(1f,1f,1f,hurtCooldown);
-			canvas.HurtLeft.color = new Color(1f,1f,1f,hurtCooldown);
-			canvas.HurtRight.color = new Color(1f,1f,1f,hurtCooldown);
+			// hurtCooldown falls from 1 to 0, so the overlays of the hit's sides fade over one
+			// second. The others stay clear.
+			canvas.HurtBottom.color = new Color(1f,1f,1f,down ? hurtCooldown : 0f);
+			canvas.HurtTop.color = new Color(1f,1f,1f,up ? hurtCooldown : 0f);
+			canvas.HurtLeft.color = new Color(1f,1f,1f,left ? hurtCooldown : 0f);
+			canvas.HurtRight.color = new Color(1f,1f,1f,right ? hurtCooldown : 0f);
 
 			hurtCooldown -= Time.deltaTime;
 		}
@@ -443,7 +444,7 @@ public class PlayerController : MonoBehaviour
 		up = false;
 		down = false;
 		
-		// If our difference is a tiny vector, then just assume all directions
+		// A source at Vector3.zero is TakeDamage(damage) without one, so just assume all directions
 		Vector3 diff = from - Vector3.zero;
 		if (diff.magnitude < 0.001f)
 		{
@@ -452,10 +453,10 @@ public class PlayerController : MonoBehaviour
 
 		// We're going to do some 2D math, with the dot products. See if we're above or below the hit w.r.t our world space direction forwards
 		// We only care about z-axis
-		float upDot = Vector3.Dot(from,Camera.main.transform.forward);
+		float upDot = Vector3.Dot(from - transform.position,Camera.main.transform.forward);
 
 		// Get Dot w.r.t our right (x-axis)
-		float rightDot = Vector3.Dot(from,Camera.main.transform.right);
+		float rightDot = Vector3.Dot(from - transform.position,Camera.main.transform.right);
 
         // Just arbitrary decimal check so we don't light up all the checks on small angles
         // If they're big enough, we light them up

@@ -23,6 +23,11 @@ public class PlayerTests
 		Assert.Equal(0.15f, canvas.HealthBar.material.mainTextureOffset.y, 4);
 		Engine.Run(1.1f);
 		Assert.Equal(0, canvas.HurtRight.color.a);
+		World.Walk(new Vector3(20, 0, 20));
+		Controller.TakeDamage(0.1f, new Vector3(25, 0, 20));
+		Engine.Step();
+		Assert.True(canvas.HurtRight.color.a > 0.9f);
+		Assert.Equal(0, canvas.HurtLeft.color.a + canvas.HurtTop.color.a);
 	}
 
 	[Fact]
