@@ -222,6 +222,7 @@ public class PlayerController : MonoBehaviour
 		{
 			lastSceneIndex = arg0.buildIndex;
 			PersistPlayerData();
+			deathsOnCurrentScene = 0;
 		}
 		else
 		{

@@ -92,6 +92,11 @@ public class PlayerTests
 		}
 		Assert.Equal(1, Player.Get<Keys>().count);
 		Assert.Equal(1, Controller.currentHealth);
+		UnityEngine.SceneManagement.SceneManager.LoadScene(World.Scene(() => { }));
+		Engine.Step();
+		Controller.TakeDamage(1);
+		Engine.Run(2.05f);
+		Assert.Equal(300, Controller.crossBowBolts);
 	}
 
 	[Fact]
