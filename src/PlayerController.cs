@@ -317,9 +317,11 @@ public class PlayerController : MonoBehaviour
 			{
 				deathsOnCurrentScene += 1;
 				// After the fifth death since the checkpoint, the checkpoint itself is raised: 100
-				// bolts, full health and one key. ResetPlayerData applies them after the reload.
+				// bolts, full health and one key, and the count starts again. ResetPlayerData
+				// applies them after the reload.
 				if (deathsOnCurrentScene > 4)
 				{
+					deathsOnCurrentScene = 0;
 					data.boltCount += 100;
 					data.health = 1f;
 					data.keys += 1;

@@ -83,7 +83,7 @@ public class PlayerTests
 	public void TheFifthDeathRaisesTheCheckpoint()
 	{
 		World.Load(() => { });
-		for (int death = 1; death <= 5; death++)
+		for (int death = 1; death <= 6; death++)
 		{
 			Engine.Step();
 			Controller.TakeDamage(1);
