@@ -8,7 +8,7 @@ public class Hammerer : MonoBehaviour
 	{
 		// Only interrupt while the base layer is in a state tagged "swinging"; other contacts are
 		// ignored.
-		if (!anim.GetCurrentAnimatorStateInfo(0).IsTag("swinging"))
+		if (!anim || !anim.GetCurrentAnimatorStateInfo(0).IsTag("swinging"))
 		{
 			return;
 		}

@@ -50,7 +50,7 @@ public class LungeAttack : MonoBehaviour, IAttack
             var pos = transform.position;
             // Sin(pi*progress) is 0 at both ends and 1 halfway: with attackTime 2 the full
             // jumpHeight offset is at elapsed 1.
-            pos.y += Mathf.Sin(Mathf.PI * progress) * jumpHeight;
+            pos.y = start.y + Mathf.Sin(Mathf.PI * progress) * jumpHeight;
 
             transform.position = pos;
 

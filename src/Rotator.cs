@@ -19,6 +19,6 @@ public class Rotator : MonoBehaviour
 		// Increment timer
 		elapsed += Time.deltaTime;
 		// Rotate
-		transform.Rotate(transform.up * rotate * Time.deltaTime);
+		transform.Rotate(Vector3.up * rotate * Time.deltaTime);
 	}
 }

@@ -49,7 +49,10 @@ public class SmallenOverTime : MonoBehaviour
 		
 		// Destroy at or below zero
 		if (smallenTime < 0)
+		{
 			Destroy(gameObject);
+			return;
+		}
 
 		// Reduce a percentage of the time, which is a percentage of the starting scale
 		transform.localScale = new Vector3(smallenTime/start*startingLocalScale.x,smallenTime/start*startingLocalScale.y,smallenTime/start*startingLocalScale.z);

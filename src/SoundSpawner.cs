@@ -64,7 +64,7 @@ public class SoundSpawner : MonoBehaviour
 			final.GetComponent<AudioSource>().PlayDelayed(delay);
 		}
 
-		return go;
+		return final;
 	}
 
 
