@@ -6,7 +6,7 @@ public class Teleporter : Base
 	public MeshRenderer pedestalRenderer;
 	public int materialIndex;
 	public float soundMaxRange = 100;
-	private float floofle;
+	private float proximityOffTime;
 	private float oldProx;
 
 	void Start()
@@ -25,7 +25,7 @@ public class Teleporter : Base
 		PlayerController.Instance.AnimatedTeleport(transform.position);
 		if (teleportSound != null)
 			SoundSpawner.Spawn(teleportSound,sender.transform.position,10,soundMaxRange);
-		floofle = 6f;
+		proximityOffTime = 6f;
 		// Proximity is off for 6 seconds, longer than the 3-second zoom, so the player arriving at
 		// this position does not retrigger it.
 		ProximityRange = 0;
@@ -34,10 +34,10 @@ public class Teleporter : Base
 	void Update()
 	{
 		base.Update();
-		if (floofle > 0)
+		if (proximityOffTime > 0)
 		{
-			floofle -= Time.deltaTime;
-			if (floofle <= 0)
+			proximityOffTime -= Time.deltaTime;
+			if (proximityOffTime <= 0)
 			{
 				ProximityRange = oldProx;
 			}
