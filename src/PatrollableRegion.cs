@@ -18,11 +18,7 @@ public class PatrollableRegion : MonoBehaviour
 
 	public Waypoint GetWaypoint(Waypoint lastWaypoint = null)
 	{
-		Waypoint toRet = null;
-
-		toRet = RandomWaypoint();
-
-		return toRet;
+		return RandomWaypoint();
 	}
 
 	private Waypoint RandomWaypoint()

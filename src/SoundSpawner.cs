@@ -55,7 +55,7 @@ public class SoundSpawner : MonoBehaviour
 
 		// The clone is the copy that plays, since playOnAwake was set before copying. Each copy
 		// carries SoundSpawner and removes itself once its source stops playing.
-		GameObject final = (GameObject)Instantiate(go);
+		GameObject final = Instantiate(go);
 
 		// Delay is optional
 		if (delay != 0)

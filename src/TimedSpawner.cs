@@ -41,8 +41,7 @@ public class TimedSpawner : MonoBehaviour
 			// growing, so a spawn follows as soon as a slot frees.
 			if (maxLivingInstances <= 0 || instances.Count < maxLivingInstances)
 			{
-				Transform tmp = Instantiate(prefab,transform.position,transform.rotation) as Transform;
-				instances.Add(tmp.gameObject);
+				instances.Add(Instantiate(prefab,transform.position,transform.rotation).gameObject);
 				elapsed = 0f;
 			}
 		}

@@ -43,7 +43,7 @@ public class TrapdoorSpawner : Base
 		blockEverybody.transform.position = transform.position - new Vector3(0,-blockerPosition,0);
 		animator.Play("Base Stack");
 		// Parented to the blocker so the enemy rises with it.
-		go = ((Transform)Instantiate(EnemyPrefab,blockEverybody)).gameObject;
+		go = Instantiate(EnemyPrefab,blockEverybody).gameObject;
 		go.SetActive(true);
 		go.transform.localPosition = new Vector3(0,0.13f,0);
 
